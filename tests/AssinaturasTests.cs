@@ -81,6 +81,28 @@ namespace Security.Tests {
         }
 
         [Fact]
+        public void SignFile_grava_a_hora_da_assinatura_em_UTC_fora_de_UTC() {
+            Selecionar(certificados.Signatario);
+            // Mono reads the local time zone from TZ; a clock at UTC would hide an offset.
+            Environment.SetEnvironmentVariable("TZ", "America/Sao_Paulo");
+            TimeZoneInfo.ClearCachedData();
+            try {
+                SignedCms lido = new SignedCms();
+                lido.Decode(new AssinaturaCMS().SignFile(Texto));
+                foreach (CryptographicAttributeObject atributo in lido.SignerInfos[0].SignedAttributes) {
+                    if (atributo.Values[0] is Pkcs9SigningTime hora) {
+                        Assert.InRange((hora.SigningTime - DateTime.UtcNow).TotalMinutes, -5, 5);
+                        return;
+                    }
+                }
+                Assert.Fail("sem hora da assinatura");
+            } finally {
+                Environment.SetEnvironmentVariable("TZ", null);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        [Fact]
         public void SignFile_sem_certificado_selecionado_falha() {
             Selecionar(null);
             Exception erro = Assert.Throws<Exception>(() => new AssinaturaCMS().SignFile(Texto));
@@ -111,6 +133,10 @@ namespace Security.Tests {
                 string esperado = BitConverter.ToString(md5.ComputeHash(Encoding.GetEncoding(1252).GetBytes(Texto))).Replace("-", "").ToLower();
                 Assert.Equal(esperado, arquivo.Md5ArquivoOriginal);
             }
+
+            // Signed by a certificate without the ICP-Brasil CPF field.
+            ArquivoAssinado semCPF = new AssinaturaCMS().getArquivoAssinado(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "semcpf.p7s"));
+            Assert.Equal("", Assert.Single(semCPF.certificados).CPF);
         }
 
         [Fact]

@@ -24,12 +24,16 @@ namespace QrCodeDLL
                 qrEncoder.TryEncode(content, out qrCode);
                 // Zero quiet zone leaves no margin around the modules.
                 var render = new GraphicsRenderer(new FixedCodeSize(image_size, QuietZoneModules.Zero), System.Drawing.Brushes.Black, System.Drawing.Brushes.White);
-                MemoryStream ms = new MemoryStream();
-                render.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Bmp, ms);
-                var imageTemporario = new System.Drawing.Bitmap(ms);
-                // Rescales the rendered bitmap to exactly image_size on each side.
-                var imagem = new System.Drawing.Bitmap(imageTemporario, new System.Drawing.Size(new System.Drawing.Point(image_size, image_size)));
-                imagem.Save(localFilePath, System.Drawing.Imaging.ImageFormat.Bmp);
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    render.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Bmp, ms);
+                    using (var imageTemporario = new System.Drawing.Bitmap(ms))
+                    // Rescales the rendered bitmap to exactly image_size on each side.
+                    using (var imagem = new System.Drawing.Bitmap(imageTemporario, new System.Drawing.Size(new System.Drawing.Point(image_size, image_size))))
+                    {
+                        imagem.Save(localFilePath, System.Drawing.Imaging.ImageFormat.Bmp);
+                    }
+                }
 
                 return "Sucesso";
             }

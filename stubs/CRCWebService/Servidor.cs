@@ -45,6 +45,11 @@ namespace CRCWebService
             envelope.Load(contexto.Request.InputStream);
             string operacao = envelope.SelectSingleNode("//*[local-name()='Body']/*")?.LocalName;
             string corpo;
+            if (envelope.DocumentElement.NamespaceURI != "http://schemas.xmlsoap.org/soap/envelope/")
+            {
+                // A SOAP 1.1 service does not read an envelope of another namespace.
+                operacao = "VersionMismatch";
+            }
             switch (operacao)
             {
                 case "listaCartoriosCRCNacional":
@@ -52,6 +57,10 @@ namespace CRCWebService
                     break;
                 case "listarCartoriosComunicacoes":
                     corpo = Resposta(operacao, Path.Combine(dados, "ES.xml"));
+                    break;
+                case "VersionMismatch":
+                    contexto.Response.StatusCode = 500;
+                    corpo = "<soapenv:Fault><faultcode>soapenv:VersionMismatch</faultcode><faultstring>Envelope SOAP inválido</faultstring></soapenv:Fault>";
                     break;
                 default:
                     contexto.Response.StatusCode = 500;

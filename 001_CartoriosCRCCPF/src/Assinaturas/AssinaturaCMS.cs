@@ -39,18 +39,17 @@ namespace CartoriosCRC_CPF.Assinaturas {
                 // With SingleSelection the dialog returns at most one certificate; on cancel it is
                 // empty and scollection[0] throws, which ends up in the catch below.
                 X509Certificate2Collection scollection = X509Certificate2UI.SelectFromCollection(store.Certificates, "Selecionar Certificados", "Selecione um certificado", X509SelectionFlag.SingleSelection);
+                store.Close();
 
                 X509Certificate2 selectedCert;
                 selectedCert = scollection[0];
-                store.Close();
                 CmsSigner signer = new CmsSigner(selectedCert);
                 // WholeChain embeds the intermediate certificates so a verifier can build the
                 // chain without its own store.
                 signer.IncludeOption = X509IncludeOption.WholeChain;
 
-                // Sets the signing time as Now minus the offset (UtcNow - Now); with the clock at
-                // UTC-3 that gives Now + 3h, which is UTC.
-                signer.SignedAttributes.Add(new Pkcs9SigningTime(DateTime.Now.Subtract(DateTime.UtcNow.Subtract(DateTime.Now))));
+                // Sets the signing time in UTC.
+                signer.SignedAttributes.Add(new Pkcs9SigningTime(DateTime.UtcNow));
 
                 signedCms.ComputeSignature(signer, false);
                 return signedCms.Encode();
@@ -112,9 +111,9 @@ namespace CartoriosCRC_CPF.Assinaturas {
                 }
                 arquivoAssinado.certificado.Email = certificadoOriginal.GetNameInfo(X509NameType.EmailName, false);
                 // Takes the 11 characters found 16 characters after the marker in the certificate
-                // bytes read as UTF-8; if the marker is missing, IndexOf gives -1 and this starts
-                // at 15.
-                arquivoAssinado.certificado.CPF = Encoding.UTF8.GetString(certificadoOriginal.RawData).Substring(Encoding.UTF8.GetString(certificadoOriginal.RawData).IndexOf(Encoding.UTF8.GetString(Utilidade.PackH("4C010301"))) + 16, 11).ToString();
+                // bytes read as UTF-8; empty when the certificate has no marker.
+                int posicaoCPF = Encoding.UTF8.GetString(certificadoOriginal.RawData).IndexOf(Encoding.UTF8.GetString(Utilidade.PackH("4C010301")));
+                arquivoAssinado.certificado.CPF = posicaoCPF < 0 ? "" : Encoding.UTF8.GetString(certificadoOriginal.RawData).Substring(posicaoCPF + 16, 11).ToString();
                 arquivoAssinado.certificado.X509 = certificadoOriginal;
                 arquivoAssinado.adicionarCertificado(arquivoAssinado.certificado);
             }

@@ -16,10 +16,10 @@ namespace CartoriosCRC_CPF.Assinaturas {
                 X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
                 store.Open(OpenFlags.ReadOnly);
                 X509Certificate2Collection scollection = X509Certificate2UI.SelectFromCollection(store.Certificates, "Selecionar Certificados", "Selecione um certificado", X509SelectionFlag.SingleSelection);
+                store.Close();
                 // Cancelling the dialog leaves the collection empty; the index then throws and the
                 // outer catch reports no certificate selected.
                 X509Certificate2 selectedCert = scollection[0];
-                store.Close();
 
                 if (selectedCert.HasPrivateKey) {
                     try {
