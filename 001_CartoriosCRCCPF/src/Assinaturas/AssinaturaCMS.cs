@@ -41,8 +41,7 @@ namespace CartoriosCRC_CPF.Assinaturas {
                 X509Certificate2Collection scollection = X509Certificate2UI.SelectFromCollection(store.Certificates, "Selecionar Certificados", "Selecione um certificado", X509SelectionFlag.SingleSelection);
                 store.Close();
 
-                X509Certificate2 selectedCert;
-                selectedCert = scollection[0];
+                X509Certificate2 selectedCert = scollection[0];
                 CmsSigner signer = new CmsSigner(selectedCert);
                 // WholeChain embeds the intermediate certificates so a verifier can build the
                 // chain without its own store.
@@ -92,18 +91,17 @@ namespace CartoriosCRC_CPF.Assinaturas {
                 arquivoAssinado.Md5ArquivoOriginal = BitConverter.ToString(md5.ComputeHash(arquivoOriginal)).Replace("-", "").ToLower();
             }
 
-            Pkcs9SigningTime selectingTime;
+            Pkcs9SigningTime signingTime;
             foreach (SignerInfo signer in signedCms.SignerInfos) {
                 certificadoOriginal = new X509Certificate2(signer.Certificate.RawData);
                 arquivoAssinado.certificado = new Certificado(signer.Certificate.Subject);
 
-                selectingTime = new Pkcs9SigningTime();
                 // Stops at the first signing-time attribute; when none is found, DataAssinatura
                 // ends up empty.
                 foreach (CryptographicAttributeObject signedAttribute in signer.SignedAttributes) {
                     if (signedAttribute.Values[0].GetType() == typeof(Pkcs9SigningTime)) {
-                        selectingTime = (Pkcs9SigningTime)signedAttribute.Values[0];
-                        arquivoAssinado.certificado.DataAssinatura = "" + selectingTime.SigningTime;
+                        signingTime = (Pkcs9SigningTime)signedAttribute.Values[0];
+                        arquivoAssinado.certificado.DataAssinatura = "" + signingTime.SigningTime;
                         break;
                     } else {
                         arquivoAssinado.certificado.DataAssinatura = "";
@@ -113,7 +111,7 @@ namespace CartoriosCRC_CPF.Assinaturas {
                 // Takes the 11 characters found 16 characters after the marker in the certificate
                 // bytes read as UTF-8; empty when the certificate has no marker.
                 int posicaoCPF = Encoding.UTF8.GetString(certificadoOriginal.RawData).IndexOf(Encoding.UTF8.GetString(Utilidade.PackH("4C010301")));
-                arquivoAssinado.certificado.CPF = posicaoCPF < 0 ? "" : Encoding.UTF8.GetString(certificadoOriginal.RawData).Substring(posicaoCPF + 16, 11).ToString();
+                arquivoAssinado.certificado.CPF = posicaoCPF < 0 ? "" : Encoding.UTF8.GetString(certificadoOriginal.RawData).Substring(posicaoCPF + 16, 11);
                 arquivoAssinado.certificado.X509 = certificadoOriginal;
                 arquivoAssinado.adicionarCertificado(arquivoAssinado.certificado);
             }

@@ -32,8 +32,7 @@ namespace CartoriosCRC_CPF.WebService.WebServiceDAP {
             {
                 AssinaturaDSIG assinatura = new AssinaturaDSIG();
                 assinatura.arquivo = arquivo;
-                String arq = assinatura.SignFile();
-                return arq;
+                return assinatura.SignFile();
             }
             catch (AssinaturaException e) {
                 // Rethrowing with "throw e" resets the stack trace to this line.
