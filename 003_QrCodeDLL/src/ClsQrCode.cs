@@ -16,9 +16,8 @@ namespace QrCodeDLL
         {
             try
             {
-                string localFilePath = file_name;
                 Gma.QrCodeNet.Encoding.QrEncoder qrEncoder = new Gma.QrCodeNet.Encoding.QrEncoder(Gma.QrCodeNet.Encoding.ErrorCorrectionLevel.M);
-                Gma.QrCodeNet.Encoding.QrCode qrCode = new Gma.QrCodeNet.Encoding.QrCode();
+                Gma.QrCodeNet.Encoding.QrCode qrCode;
                 // The TryEncode result is ignored, so qrCode keeps whatever the call leaves in its
                 // out parameter.
                 qrEncoder.TryEncode(content, out qrCode);
@@ -29,9 +28,9 @@ namespace QrCodeDLL
                     render.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Bmp, ms);
                     using (var imageTemporario = new System.Drawing.Bitmap(ms))
                     // Rescales the rendered bitmap to exactly image_size on each side.
-                    using (var imagem = new System.Drawing.Bitmap(imageTemporario, new System.Drawing.Size(new System.Drawing.Point(image_size, image_size))))
+                    using (var imagem = new System.Drawing.Bitmap(imageTemporario, new System.Drawing.Size(image_size, image_size)))
                     {
-                        imagem.Save(localFilePath, System.Drawing.Imaging.ImageFormat.Bmp);
+                        imagem.Save(file_name, System.Drawing.Imaging.ImageFormat.Bmp);
                     }
                 }
 
